@@ -1,0 +1,251 @@
+using DG.Tweening;
+using Lean.Touch;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Lean.Localization;
+/*
+ * 1. 游戏开始，上升，游戏流程控制
+ * 2. 碰撞控制（球和挡板颜色是否相等）
+ */
+public class GameLogicUp : GameLogic {
+    //各种写死的东西
+    public Material[] materials;
+    public GameObject startPanel;
+    public GameObject overPanel;
+    public Text scoreText;
+    public Text bestText;
+
+    //视频广告按钮的模块组
+    public GameObject videoBtGroups;
+    public AudioClip crashSound;
+    public AudioClip scoreSound;
+    public AudioClip changeColorSound;
+
+    //球碰撞到板以后会出现的小粒子
+    public ParticleSystem particle;
+    public Transform canvasTransform;
+    public GameObject restartBt;
+    public Text ShowStartTime;
+    public ParticleSystem bestParticl;
+    public AudioClip bestSound;
+    private PlayerController ballController;
+    //球的外观
+    private MeshRenderer ballRender;
+    //障碍物管理者
+    private StuffManagerUp stuffManager;
+
+    //分数
+    private int score;
+    Sequence restartBtSequence;
+    private void OnEnable() {
+        LeanTouch.OnFingerTap += OnFingerTap;
+        CrossPlatform.Instance.OnRewardVideoCompleteEvent.AddListener(continueGame);
+    }
+
+    private void OnDisable() {
+        LeanTouch.OnFingerTap -= OnFingerTap;
+        CrossPlatform.Instance.OnRewardVideoCompleteEvent.RemoveListener(continueGame);
+    }
+
+    // Use this for initialization
+    void Start() {
+        ballController = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+        ballRender = ballController.gameObject.GetComponent<MeshRenderer>();
+        stuffManager = GetComponent<StuffManagerUp>();
+        //显示开始界面
+        TheGame.Instance.CurrentState = GameState.WaitForStart;
+        //显示分数
+        scoreText.text = score.ToString();
+
+        // setBallColor needs ballRender, so it runs after the lookups above.
+        setBallColor();
+        ADManager.showBannerAD(true);
+    }
+
+    void setBallColor() {
+        //设置球的颜色
+        Material material = materials[Random.Range(0, materials.Length)];
+        ballRender.material = material;
+        Color trailColor = material.color;
+        //设置球的拖影，不然有个很丑的黑线
+        trailColor.a = 0.5f;
+        ballRender.gameObject.GetComponent<TrailRenderer>().startColor = trailColor;
+        trailColor.a = 0;
+        ballRender.gameObject.GetComponent<TrailRenderer>().endColor = trailColor;
+    }
+
+    void OnFingerTap(LeanFinger finger) {
+        //现在是准备开始状态，那么就开始游戏
+        if (!finger.StartedOverGui&&!finger.IsOverGui) {
+            if (TheGame.Instance.CurrentState == GameState.WaitForStart) {
+                startPanel.SetActive(false);
+                TheGame.Instance.CurrentState = GameState.Playing;
+                ballController.gameStart();
+                //banner广告消失
+                ADManager.HideBannerAd();
+            }
+        }
+    }
+
+    public override void OnBallCollisonEnter(Collider other) {
+        // In this mode the change colour tag is on the collider object itself.
+        if (other.gameObject.CompareTag("ChangeColor")) {
+            AudioManager.Instance.PlaySound(changeColorSound);
+            setBallColor();
+            // The orb is recycled on touch so it cannot change the colour twice.
+            stuffManager.recycleChangeColor(other.gameObject);
+        } else {
+            //球碰撞到门板
+            //1. 判断球和挡板的颜色
+            if (ballRender.material.color.Equals(other.gameObject.GetComponent<MeshRenderer>().material.color)) {
+                //分数+1
+                if (other.transform.parent.gameObject.CompareTag("AddScore")) {
+                    AudioManager.Instance.PlaySound(scoreSound);
+                    score++;
+                    scoreText.text = score.ToString();
+                    //改变分数碰撞器的标记
+                    other.transform.parent.gameObject.tag = "ScoreAdded";
+                }
+            } else {
+                //游戏结束
+                //1. 小球爆炸（粒子效果就行）
+                AudioManager.Instance.PlaySound(crashSound);
+                //游戏状态改为游戏结束
+
+                TheGame.Instance.CurrentState = GameState.GameOver;
+                // Particles copy position and material before the ball is hidden.
+                particle.transform.position = ballRender.transform.position;
+                particle.GetComponent<Renderer>().material = ballRender.material;
+                //关闭ballRender.gameObject会导致trailRender播放停止
+                ballRender.gameObject.SetActive(false);
+                particle.Play();
+                // Stops gravity so the hidden ball does not keep falling.
+                ballController.gameOver();
+                //2. 结束面板
+                Invoke("showOverPanel", 1);
+            }
+        }
+
+    }
+
+    /// <summary>
+    /// Runs one second after a crash so the burst can play.
+    /// </summary>
+    void showOverPanel() {
+        overPanel.SetActive(true);
+        videoBtGroups.SetActive(false);
+        // Killing the old sequence stops a stale countdown from touching the button.
+        if (restartBtSequence != null)
+        {
+            restartBtSequence.Kill();
+        }
+        // The button stays hidden through the 3, 2, 1 countdown, then scales up.
+        restartBt.transform.localScale = Vector3.zero;
+        ShowStartTime.text = "3";
+        ShowStartTime.gameObject.SetActive(true);
+        if (ADManager.HasRewardAD()) {
+            //如果有视频广告，就显示
+            videoBtGroups.SetActive(true);
+            //显示电池按钮
+            restartBtSequence = DOTween.Sequence();
+            restartBtSequence.AppendInterval(1);
+            restartBtSequence.AppendCallback(() => {
+                ShowStartTime.text = "2";
+            });
+            restartBtSequence.AppendInterval(1);
+            restartBtSequence.AppendCallback(() => {
+                ShowStartTime.text = "1";
+            });
+            restartBtSequence.AppendInterval(1);
+            restartBtSequence.AppendCallback(() =>{
+                ShowStartTime.gameObject.SetActive(false);
+            });
+            restartBtSequence.Append(restartBt.transform.DOScale(1, 0.2f));
+        }
+        else
+        {
+            //没视频广告，直接显示电池按钮
+            restartBt.transform.localScale = new Vector3(1, 1, 1);
+            ShowStartTime.gameObject.SetActive(false);
+        }
+
+        //刷新最高分
+        ADManager.showBannerAD(true);
+        //获取当前最高分
+        int bestscore = PlayerPrefs.GetInt("best_score_upmode");
+        // Shows the previous best, not this run's new record.
+        bestText.text = bestscore.ToString();
+        //获取登顶次数
+        int bestCount = PlayerPrefs.GetInt("best_count_upmode", 0);
+        if (score > bestscore) {
+            PlayerPrefs.SetInt("best_score_upmode", score);
+            //将最高分传送到IOS或安卓的排行榜
+            CrossPlatform.Instance.PostScore(score, "YOUR_UP_LEADERBOARD_ID");
+            bestCount++;
+            PlayerPrefs.SetInt("best_count_upmode", bestCount);
+            // The rate dialog is asked for only from the second new best.
+            if (bestCount>1) {
+                RequestRateLogic.showRateDialog(canvasTransform);
+            }
+            AudioManager.Instance.PlaySound(bestSound);
+            bestParticl.Play();
+        }
+    }
+
+    //再来一把
+    public void restartGame() {
+        AudioManager.Instance.PlayClickSound();
+        // A full restart clears the score, unlike continueGame.
+        score = 0;
+        scoreText.text = score.ToString();
+        ballRender.gameObject.SetActive(true);
+        setBallColor();
+        stuffManager.resetGame();
+        startPanel.SetActive(true);
+        overPanel.SetActive(false);
+        ADManager.ShowScreenAD(false);
+    }
+
+    /// <summary>
+    /// Called when a reward video completes; score and colour are kept.
+    /// </summary>
+    private void continueGame() {
+        ballRender.gameObject.SetActive(true);
+        stuffManager.resetGame();
+        startPanel.SetActive(true);
+        overPanel.SetActive(false);
+    }
+
+    public void watchVideoContinue() {
+        AudioManager.Instance.PlayClickSound();
+        ADManager.ShowRewardAD();
+    }
+
+    //显示排行榜
+    public void showLeaderboard() {
+        AudioManager.Instance.PlayClickSound();
+        CrossPlatform.Instance.ShowLeaderboard("YOUR_UP_LEADERBOARD_ID");
+    }
+
+    public void toHome() {
+        AudioManager.Instance.PlayClickSound();
+        //返回主页
+        SceneManager.LoadScene("HomeScene");
+        // Called after LoadScene so this scene's assets can be freed.
+        Resources.UnloadUnusedAssets();
+    }
+
+    public void shareGame() {
+        AudioManager.Instance.PlayClickSound();
+        CrossPlatform.Instance.ShareGame(LeanLocalization.GetTranslationText("ShareMessage"),
+            "https://play.google.com/store/apps/details?id=com.example.bouncegame",
+            "share_thumbimg.jpg");
+    }
+
+    public void rateGame()
+    {
+        AudioManager.Instance.PlayClickSound();
+        CrossPlatform.Instance.RateGame("com.example.bouncegame");
+    }
+}
