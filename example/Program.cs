@@ -61,7 +61,9 @@ public static class Program
                 Show();
                 return true;
             case "load" when words.Length == 2 && Host.Scenes.ContainsKey(words[1]):
+                // One frame loads the scene at its end, the next starts its scripts.
                 SceneManager.LoadScene(words[1]);
+                Host.Frame();
                 Host.Frame();
                 return true;
         }
