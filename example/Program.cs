@@ -100,8 +100,31 @@ public static class Program
             .Concat(UnityEngine.Object.FindObjectsOfType<ChangeColorBoardCreator>().Select(r => r.transform));
         foreach (var ring in rings.OrderByDescending(r => r.position.y))
         {
-            Console.WriteLine(string.Format("  {0} at height {1:F2}, turned {2:F0}°, {3} branches", ring.name, ring.position.y, ring.eulerAngles.y, ring.childCount));
+            Console.WriteLine(string.Format("  {0} at height {1:F2}:{2}", ring.name, ring.position.y, Branches(ring, ball)));
         }
+    }
+
+    // Each branch's colour and how far round it is from the ball, in degrees: dragging twice that
+    // many pixels brings it under the ball.
+    static string Branches(Transform ring, GameObject ball)
+    {
+        float ballYaw = ball != null ? Yaw(ball.transform.position) : 0;
+        string branches = "";
+        for (int i = 0; i < ring.childCount; i++)
+        {
+            var branch = ring.GetChild(i);
+            if (branch.childCount == 0) continue;
+            var first = branch.GetChild(0);
+            float middle = Yaw(first.position + first.rotation * new Vector3(0, 0, -2.75f)) + (branch.childCount - 1) * 11.25f - ballYaw;
+            branches += string.Format(" {0} {1:F0}°,", first.GetComponent<MeshRenderer>().material.name, middle - 360 * (float)Math.Round(middle / 360));
+        }
+        return branches.TrimEnd(',');
+    }
+
+    // The turn about the axis that takes -Z to the point, as a ring segment's angle is counted.
+    static float Yaw(Vector3 point)
+    {
+        return (float)(Math.Atan2(-point.x, -point.z) * 180 / Math.PI);
     }
 
     static void ShowUi(Transform parent, string indent)

@@ -251,9 +251,6 @@ public class GameLogicDash : GameLogic
 
         // 检查并设置最高分
         int best_score = PlayerPrefs.GetInt("best_score_dashmode");
-        // The label shows the best score from before this round. A new record is saved below but
-        // not displayed until the next game over.
-        bestText.text = best_score.ToString();
 
         int bestCount = PlayerPrefs.GetInt("best_count_dashmode", 0);
         if (score > best_score)
@@ -274,6 +271,8 @@ public class GameLogicDash : GameLogic
             AudioManager.Instance.PlaySound(bestSound);
             bestParticl.Play();
         }
+        // Shown after the update, so a record made in this round shows as the best.
+        bestText.text = PlayerPrefs.GetInt("best_score_dashmode").ToString();
     }
 
     /// <summary>

@@ -170,8 +170,6 @@ public class GameLogicDown : GameLogic
         ADManager.showBannerAD(true);
         // 检查并设置最高分
         int best_score = PlayerPrefs.GetInt("best_score_downmode");
-        // Shows the previous best. A record set in this round is saved but not shown here.
-        bestText.text = best_score.ToString();
 
         int bestCount = PlayerPrefs.GetInt("best_count_downmode", 0);
         if (score > best_score)
@@ -191,6 +189,8 @@ public class GameLogicDown : GameLogic
             AudioManager.Instance.PlaySound(bestSound);
             bestParticl.Play();
         }
+        // Shown after the update, so a record made in this round shows as the best.
+        bestText.text = PlayerPrefs.GetInt("best_score_downmode").ToString();
     }
 
     public void restartGame()

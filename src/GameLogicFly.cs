@@ -180,8 +180,6 @@ public class GameLogicFly : GameLogic
         ADManager.showBannerAD(true);
         //获取当前最高分
         int bestscore = PlayerPrefs.GetInt("best_score_flymode");
-        // The old best is shown, so a new record is not displayed here yet.
-        bestText.text = bestscore.ToString();
         //获取登顶次数
         int bestCount = PlayerPrefs.GetInt("best_count_flymode", 0);
         if (score > bestscore)
@@ -199,6 +197,8 @@ public class GameLogicFly : GameLogic
             AudioManager.Instance.PlaySound(bestSound);
             bestParticl.Play();
         }
+        // Shown after the update, so a record made in this round shows as the best.
+        bestText.text = PlayerPrefs.GetInt("best_score_flymode").ToString();
     }
 
     //再来一把

@@ -174,8 +174,6 @@ public class GameLogicUp : GameLogic {
         ADManager.showBannerAD(true);
         //获取当前最高分
         int bestscore = PlayerPrefs.GetInt("best_score_upmode");
-        // Shows the previous best, not this run's new record.
-        bestText.text = bestscore.ToString();
         //获取登顶次数
         int bestCount = PlayerPrefs.GetInt("best_count_upmode", 0);
         if (score > bestscore) {
@@ -191,6 +189,8 @@ public class GameLogicUp : GameLogic {
             AudioManager.Instance.PlaySound(bestSound);
             bestParticl.Play();
         }
+        // Shown after the update, so a record made in this round shows as the best.
+        bestText.text = PlayerPrefs.GetInt("best_score_upmode").ToString();
     }
 
     //再来一把

@@ -30,6 +30,8 @@ namespace UnityEngine
             touching = now;
             foreach (var (a, b) in entered)
             {
+                // A message already sent may have put one of the pair away.
+                if (!a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy) continue;
                 a.gameObject.SendMessage("OnTriggerEnter", b);
                 b.gameObject.SendMessage("OnTriggerEnter", a);
             }
