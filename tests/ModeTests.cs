@@ -15,38 +15,11 @@ public class ModeTests
     static int Score => int.Parse(Play.Text("ScoreText"));
     static Material BallColour => ball.GetComponent<MeshRenderer>().material;
 
-    static Transform[] Segments(Transform ring, string branchTag = null)
-    {
-        return Enumerable.Range(0, ring.childCount).Select(ring.GetChild).Where(b => branchTag == null || b.CompareTag(branchTag))
-            .SelectMany(b => Enumerable.Range(0, b.childCount).Select(b.GetChild)).ToArray();
-    }
-
-    static Vector3 Centre(Transform segment) => segment.position + segment.rotation * new Vector3(0, 0, -2.75f);
-
-    // The sideways drag that brings the segment round to the ball: half a degree a pixel.
-    static int DragTo(Transform segment)
-    {
-        float yaw = segment.eulerAngles.y;
-        return (int)System.Math.Round(2 * (yaw > 180 ? yaw - 360 : yaw));
-    }
-
-    static Transform Ring(float height)
-    {
-        return Object.FindObjectsOfType<BoardCreator>().Select(r => r.transform).Concat(Object.FindObjectsOfType<ChangeColorBoardCreator>().Select(r => r.transform))
-            .Single(r => System.Math.Abs(r.position.y - height) < 0.01f);
-    }
-
-    static void WaitFor(System.Func<bool> condition, int frames = 600)
-    {
-        for (int i = 0; i < frames && !condition(); i++) Host.Frame();
-        Assert.True(condition());
-    }
-
     // What the ball touched as the round changed: the nearest segment or orb.
     static GameObject Touched()
     {
         return Object.FindObjectsOfType<Collider>().Where(c => c.gameObject != ball)
-            .OrderBy(c => ((c is BoxCollider ? Centre(c.transform) : c.transform.position) - ball.transform.position).magnitude).First().gameObject;
+            .OrderBy(c => ((c is BoxCollider ? Play.Centre(c.transform) : c.transform.position) - ball.transform.position).magnitude).First().gameObject;
     }
 
     [Fact]
@@ -89,7 +62,7 @@ public class ModeTests
         Play.Do("tap");
         Assert.True(falling < 0 && ball.transform.position.y - before > 2 * falling, "a tap slows the fall");
 
-        WaitFor(() => Play.State != GameState.Playing || Score > 0);
+        Play.WaitFor(() => Play.State != GameState.Playing || Score > 0);
         Assert.True(camera.position.y < 0, "the camera followed the ball down");
         var touched = Touched().GetComponent<MeshRenderer>().material;
         Assert.Equal(Score == 1, touched == BallColour);
@@ -100,22 +73,22 @@ public class ModeTests
     public void DashMode_DraggingBringsTheBallsColourUnderItToScoreAndTheChangeColourRingRecolours()
     {
         Start("DashModeScene");
-        var first = Ring(-6.9f);
-        var match = Segments(first).First(s => s.GetComponent<MeshRenderer>().material == BallColour);
-        Play.Do("drag " + DragTo(match) + " 10");
+        var first = Play.Ring(-6.9f);
+        var match = Play.Segments(first).First(s => s.GetComponent<MeshRenderer>().material == BallColour);
+        Play.Do("drag " + Play.DragTo(match) + " 10");
         Assert.Equal(GameState.Playing, Play.State);
-        WaitFor(() => Score > 0);
+        Play.WaitFor(() => Score > 0);
         float bounce = ball.transform.position.y;
         Play.Do("wait 5");
         Assert.True(ball.transform.position.y > bounce, "the ball bounced");
         Assert.Equal(0, first.childCount);
         Assert.Equal(1, Score);
 
-        var changeRing = Ring(-11.4f);
+        var changeRing = Play.Ring(-11.4f);
         string output = Play.Capture(() =>
         {
-            Play.Do("drag " + DragTo(Segments(changeRing, GameTags.ChangeColor)[1]) + " 10");
-            WaitFor(() => changeRing.childCount == 0);
+            Play.Do("drag " + Play.DragTo(Play.Segments(changeRing, GameTags.ChangeColor)[1]) + " 10");
+            Play.WaitFor(() => changeRing.childCount == 0);
         });
         Assert.Contains("[sound] change_color", output);
         Assert.Equal(GameState.Playing, Play.State);
@@ -127,10 +100,10 @@ public class ModeTests
     {
         Start("FlyModeScene");
         var camera = GameObject.FindWithTag(GameTags.MainCamera).transform;
-        var gate = Ring(9.42f);
-        var match = Segments(gate).First(s => s.GetComponent<MeshRenderer>().material == BallColour);
-        Play.Do("drag " + DragTo(match) + " 10");
-        WaitFor(() => Score > 0 || Play.State != GameState.Playing);
+        var gate = Play.Ring(9.42f);
+        var match = Play.Segments(gate).First(s => s.GetComponent<MeshRenderer>().material == BallColour);
+        Play.Do("drag " + Play.DragTo(match) + " 10");
+        Play.WaitFor(() => Score > 0 || Play.State != GameState.Playing);
 
         Assert.Equal(1, Score);
         Assert.Equal(GameState.Playing, Play.State);
@@ -144,7 +117,7 @@ public class ModeTests
         Start("UpModeScene");
         Play.Do("tap");
         var logic = GameObject.Find("GameLogic").GetComponent<GameLogic>();
-        var branch = Segments(Ring(-0.7f)).First(s => s.GetComponent<MeshRenderer>().material == BallColour).parent;
+        var branch = Play.Segments(Play.Ring(-0.7f)).First(s => s.GetComponent<MeshRenderer>().material == BallColour).parent;
 
         logic.OnBallCollisonEnter(branch.GetChild(0).GetComponent<Collider>());
         logic.OnBallCollisonEnter(branch.GetChild(0).GetComponent<Collider>());
@@ -178,12 +151,12 @@ public class ModeTests
         Play.Do("tap");
         var gate = Object.FindObjectsOfType<ChangeColorBoardCreator>().First().transform;
         var logic = GameObject.Find("GameLogic").GetComponent<GameLogic>();
-        Assert.Equal(16, Segments(gate).Length);
+        Assert.Equal(16, Play.Segments(gate).Length);
 
-        string output = Play.Capture(() => logic.OnBallCollisonEnter(Segments(gate, GameTags.ChangeColor)[0].GetComponent<Collider>()));
+        string output = Play.Capture(() => logic.OnBallCollisonEnter(Play.Segments(gate, GameTags.ChangeColor)[0].GetComponent<Collider>()));
         Assert.Contains("[sound] change_color", output);
         Assert.Equal(GameState.Playing, Play.State);
-        logic.OnBallCollisonEnter(Segments(gate).First(s => s.parent.tag != GameTags.ChangeColor).GetComponent<Collider>());
+        logic.OnBallCollisonEnter(Play.Segments(gate).First(s => s.parent.tag != GameTags.ChangeColor).GetComponent<Collider>());
         Assert.Equal(GameState.GameOver, Play.State);
     }
 

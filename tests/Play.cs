@@ -1,4 +1,6 @@
 using System;
+using Object = UnityEngine.Object;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -45,6 +47,33 @@ static class Play
     }
 
     public static GameState State => TheGame.Instance.CurrentState;
+
+    public static Transform[] Segments(Transform ring, string branchTag = null)
+    {
+        return Enumerable.Range(0, ring.childCount).Select(ring.GetChild).Where(b => branchTag == null || b.CompareTag(branchTag))
+            .SelectMany(b => Enumerable.Range(0, b.childCount).Select(b.GetChild)).ToArray();
+    }
+
+    public static Vector3 Centre(Transform segment) => segment.position + segment.rotation * new Vector3(0, 0, -2.75f);
+
+    // The sideways drag that brings the segment round to the ball: half a degree a pixel.
+    public static int DragTo(Transform segment)
+    {
+        float yaw = segment.eulerAngles.y;
+        return (int)System.Math.Round(2 * (yaw > 180 ? yaw - 360 : yaw));
+    }
+
+    public static Transform Ring(float height)
+    {
+        return Object.FindObjectsOfType<BoardCreator>().Select(r => r.transform).Concat(Object.FindObjectsOfType<ChangeColorBoardCreator>().Select(r => r.transform))
+            .Single(r => System.Math.Abs(r.position.y - height) < 0.01f);
+    }
+
+    public static void WaitFor(System.Func<bool> condition, int frames = 600)
+    {
+        for (int i = 0; i < frames && !condition(); i++) Host.Frame();
+        Assert.True(condition());
+    }
 
     /// <summary>What the game printed while the action ran, the native plug-in's lines included.</summary>
     public static string Capture(Action action)
