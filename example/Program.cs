@@ -50,8 +50,11 @@ public static class Program
                     Console.WriteLine("no active object named " + words[1]);
                     return true;
                 }
+                string scene = Host.ActiveScene;
                 target.SendMessage(words[2]);
                 Host.Frame();
+                // A button that loads a scene: its scripts start in the next frame.
+                if (Host.ActiveScene != scene) Host.Frame();
                 return true;
             case "key" when words.Length == 2 && Enum.TryParse(words[1], out KeyCode key):
                 Host.KeyDown = key;
