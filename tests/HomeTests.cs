@@ -108,6 +108,17 @@ public class HomeTests
     }
 
     [Fact]
+    public void HomeButtons_ReachTheLeaderboardShareAndRate()
+    {
+        Play.Launch();
+        string output = Play.Capture(() => Play.Do("click HomeSceneUI showLeaderboard", "click HomeSceneUI shareGame", "click HomeSceneUI rateGame"));
+
+        Assert.Matches(@"\[ios\] ShowLeaderboard YOUR_LEADERBOARD_ID best \d+", output);
+        Assert.Contains("[ios] ShareGame \"Can you pass more rings than me?\" https://play.google.com/store/apps/details?id=com.example.colorballjump share_thumbimg.jpg", output);
+        Assert.Contains("[ios] RateGame com.example.colorballjump", output);
+    }
+
+    [Fact]
     public void ScreenshotKey_SavesNumberedScreenshots()
     {
         Play.Launch();
