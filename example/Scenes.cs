@@ -85,6 +85,8 @@ public static class Scenes
     {
         Mode<GameLogicFly, StuffManagerFly>(new Vector3(0, 0, -11), new Vector3(0, 2.25f, -2.75f), new { boardPrefab = ringPrefab, changeColorPrefab = changeColorRingPrefab },
             ball => Script<FlyModeBallController>(ball, new { maxSpeed = 5f, cameraTransform = GameObject.FindWithTag(GameTags.MainCamera).transform }));
+        // The camera looks up at the climbing ball, as StuffManagerFly puts it back on a restart.
+        GameObject.FindWithTag(GameTags.MainCamera).transform.eulerAngles = new Vector3(-30, 0, 0);
     }
 
     static System.Action<GameObject> Player(bool canTap)
@@ -96,7 +98,6 @@ public static class Scenes
         where TLogic : GameLogic, new() where TStuff : MonoBehaviour, new()
     {
         var canvas = Common(cameraPosition);
-        if (typeof(TLogic) == typeof(GameLogicFly)) GameObject.FindWithTag(GameTags.MainCamera).transform.eulerAngles = new Vector3(-30, 0, 0);
         var ball = Make("Ball");
         ball.tag = GameTags.Player;
         ball.transform.position = ballPosition;
