@@ -48,13 +48,10 @@ namespace UnityEngine
             var sphere = a as SphereCollider;
             if (sphere == null) return false;
             Vector3 centre = sphere.transform.TransformPoint(sphere.center);
-            Vector3 scale = sphere.transform.lossyScale;
-            float radius = sphere.radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
+            float radius = sphere.WorldRadius;
             if (b is SphereCollider other)
             {
-                Vector3 otherScale = other.transform.lossyScale;
-                float otherRadius = other.radius * Math.Max(Math.Abs(otherScale.x), Math.Max(Math.Abs(otherScale.y), Math.Abs(otherScale.z)));
-                return (other.transform.TransformPoint(other.center) - centre).magnitude <= radius + otherRadius;
+                return (other.transform.TransformPoint(other.center) - centre).magnitude <= radius + other.WorldRadius;
             }
             var box = (BoxCollider)b;
             // The sphere's centre in the box's own axes, against the nearest point of the box.
@@ -70,6 +67,16 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f;
+
+        // The radius grows with the largest of the transform's scales.
+        internal float WorldRadius
+        {
+            get
+            {
+                Vector3 scale = transform.lossyScale;
+                return radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
+            }
+        }
     }
 
     public class BoxCollider : Collider
