@@ -18,7 +18,7 @@ public class BoardCreator : MonoBehaviour
 
     /// <summary>
     /// Each branch takes the next 2 or 3 free slots and one colour, so branches never overlap.
-    /// allMaterials needs at least 5 entries, or the colour draw runs out.
+    /// At most five branches are built, as five of 3 slots are all that fit in 16.
     /// </summary>
     public void init(bool isRotate = true)
     {
@@ -28,15 +28,15 @@ public class BoardCreator : MonoBehaviour
             leftPos.Add(22.5f * i);
         }
 
-        // 分支数等于材质数量
-        int leg = allMaterials.Length;
+        // 分支数等于材质数量，最多5个
+        int leg = Mathf.Min(allMaterials.Length, 5);
 
         // 为每个分支选择一个不重复的颜色
         List<Material> pool = new List<Material>(allMaterials);
         List<Material> chooseM = new List<Material>(5);
         // Colours are drawn without replacement, so no two of the first five branches share a
         // colour.
-        for (int legIndex = 0; legIndex < 5; legIndex++)
+        for (int legIndex = 0; legIndex < leg; legIndex++)
         {
             int rand = Random.Range(0, pool.Count);
             chooseM.Add(pool[rand]);

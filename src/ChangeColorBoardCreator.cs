@@ -292,6 +292,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
             Transform boardParent = transform.GetChild(i);
+            bool isChangeColor = boardParent.CompareTag("ChangeColor");
             boardParent.gameObject.tag = "ScoreAdded";
             boardParent.SetParent(null);
             // The branch flies outward along the horizontal direction of its first board, 10 units
@@ -304,6 +305,12 @@ public class ChangeColorBoardCreator : MonoBehaviour
             s.Append(boardParent.DOMove(targetPos, 1.0f).SetEase(Ease.OutQuart));
             s.AppendCallback(() =>
             {
+                // The branch's own tag comes back for the recycle check, so its boards return
+                // to their own pool.
+                if (isChangeColor)
+                {
+                    boardParent.gameObject.tag = "ChangeColor";
+                }
                 RecycleSameColorBoards(boardParent.gameObject);
             });
         }

@@ -38,7 +38,7 @@ public class FlyModeBallController : MonoBehaviour
             // The camera turns by the same angle as the ball so it stays behind it.
             cameraTransform.RotateAround(Vector3.zero, Vector3.up, finger.ScreenDelta.x * 0.5f);
             // Raising the target by 11 times tan 30°, about 6.35, matches the camera's 30 degree
-            // downward tilt at its 11 unit distance from the axis.
+            // upward tilt at its 11 unit distance from the axis.
             lookAtTarget.y = cameraTransform.position.y + 11 * Mathf.Tan(30 * Mathf.Deg2Rad);
             cameraTransform.LookAt(lookAtTarget);
         }

@@ -191,4 +191,30 @@ public class ModeTests
         Assert.Contains(rings, r => (r.transform.position.y - camera.position.y) * ahead > 10);
         Assert.All(Object.FindObjectsOfType<RotateForever>(), orb => Assert.True((orb.transform.position.y - camera.position.y) * ahead >= -4.5f));
     }
+
+    [Fact]
+    public void RingWithMoreColoursThanBranchesBuildsFiveBranchesOfDistinctColours()
+    {
+        Start("UpModeScene");
+        var ring = Object.FindObjectsOfType<BoardCreator>().First();
+        ring.RecycleBoards();
+        Host.Frame();
+        ring.allMaterials = ring.allMaterials.Append(new Material { name = "Orange" }).ToArray();
+        ring.init(false);
+
+        Assert.Equal(5, ring.transform.childCount);
+        Assert.Equal(5, Play.Segments(ring.transform).Select(s => s.GetComponent<MeshRenderer>().material).Distinct().Count());
+    }
+
+    [Fact]
+    public void BombedChangeColourBranchReturnsToItsOwnPool()
+    {
+        Start("DashModeScene");
+        var ring = Object.FindObjectsOfType<ChangeColorBoardCreator>().First();
+        ring.BombBoards();
+        Play.Do("wait 70");
+        ring.initNoSpace(false);
+
+        Assert.All(Play.Segments(ring.transform).Where(s => !s.parent.CompareTag(GameTags.ChangeColor)), s => Assert.Equal("Board(Clone)", s.name));
+    }
 }

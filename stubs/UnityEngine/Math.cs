@@ -145,6 +145,8 @@ namespace UnityEngine
 
         public static float Clamp01(float value) { return Math.Clamp(value, 0, 1); }
 
+        public static int Min(int a, int b) { return Math.Min(a, b); }
+
         // A critically damped spring with a time constant of smoothTime / 2, solved exactly over
         // one frame.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
