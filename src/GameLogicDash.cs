@@ -250,16 +250,16 @@ public class GameLogicDash : GameLogic
         ADManager.showBannerAD(true);
 
         // 检查并设置最高分
-        int best_score = PlayerPrefs.GetInt("best_score_dashmode");
+        int best_score = PlayerPrefs.GetInt(GameConstants.best_score_dashmode);
 
-        int bestCount = PlayerPrefs.GetInt("best_count_dashmode", 0);
+        int bestCount = PlayerPrefs.GetInt(GameConstants.best_count_dashmode, 0);
         if (score > best_score)
         {
-            PlayerPrefs.SetInt("best_score_dashmode", score);
+            PlayerPrefs.SetInt(GameConstants.best_score_dashmode, score);
             CrossPlatform.Instance.PostScore(score, "LEADERBOARD_ID_DASH_MODE");
             //accumulate best_count
             bestCount += 1;
-            PlayerPrefs.SetInt("best_count_dashmode", bestCount);
+            PlayerPrefs.SetInt(GameConstants.best_count_dashmode, bestCount);
             // The rate dialog is requested only from the second new best onward, never on the
             // first.
             if (bestCount > 1)
@@ -272,7 +272,7 @@ public class GameLogicDash : GameLogic
             bestParticl.Play();
         }
         // Shown after the update, so a record made in this round shows as the best.
-        bestText.text = PlayerPrefs.GetInt("best_score_dashmode").ToString();
+        bestText.text = PlayerPrefs.GetInt(GameConstants.best_score_dashmode).ToString();
     }
 
     /// <summary>
@@ -331,7 +331,7 @@ public class GameLogicDash : GameLogic
     {
         AudioManager.Instance.PlayClickSound();
         CrossPlatform.Instance.ShareGame(Lean.Localization.LeanLocalization.GetTranslationText("ShareMessage"),
-            "https://play.google.com/store/apps/details?id=com.example.colorballjump", "share_thumbimg.jpg");
+            "https://play.google.com/store/apps/details?id=com.example.colorballjump", PlatformConstants.share_thumbimg);
     }
     //评价游戏
     public void rateGame()

@@ -169,16 +169,16 @@ public class GameLogicDown : GameLogic
         }
         ADManager.showBannerAD(true);
         // 检查并设置最高分
-        int best_score = PlayerPrefs.GetInt("best_score_downmode");
+        int best_score = PlayerPrefs.GetInt(GameConstants.best_score_downmode);
 
-        int bestCount = PlayerPrefs.GetInt("best_count_downmode", 0);
+        int bestCount = PlayerPrefs.GetInt(GameConstants.best_count_downmode, 0);
         if (score > best_score)
         {
-            PlayerPrefs.SetInt("best_score_downmode", score);
+            PlayerPrefs.SetInt(GameConstants.best_score_downmode, score);
             CrossPlatform.Instance.PostScore(score, "LEADERBOARD_ID_DOWN_MODE");
             //accumulate best_count
             bestCount += 1;
-            PlayerPrefs.SetInt("best_count_downmode", bestCount);
+            PlayerPrefs.SetInt(GameConstants.best_count_downmode, bestCount);
             // The rate dialog is requested only from the second new best onward.
             if (bestCount > 1)
             {
@@ -190,7 +190,7 @@ public class GameLogicDown : GameLogic
             bestParticl.Play();
         }
         // Shown after the update, so a record made in this round shows as the best.
-        bestText.text = PlayerPrefs.GetInt("best_score_downmode").ToString();
+        bestText.text = PlayerPrefs.GetInt(GameConstants.best_score_downmode).ToString();
     }
 
     public void restartGame()
@@ -244,7 +244,7 @@ public class GameLogicDown : GameLogic
     {
         AudioManager.Instance.PlayClickSound();
         CrossPlatform.Instance.ShareGame(Lean.Localization.LeanLocalization.GetTranslationText("ShareMessage"),
-            "https://play.google.com/store/apps/details?id=com.example.colorballjump", "share_thumbimg.jpg");
+            "https://play.google.com/store/apps/details?id=com.example.colorballjump", PlatformConstants.share_thumbimg);
     }
     //评价游戏
     public void rateGame()

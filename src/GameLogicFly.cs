@@ -179,16 +179,16 @@ public class GameLogicFly : GameLogic
         //刷新最高分
         ADManager.showBannerAD(true);
         //获取当前最高分
-        int bestscore = PlayerPrefs.GetInt("best_score_flymode");
+        int bestscore = PlayerPrefs.GetInt(GameConstants.best_score_flymode);
         //获取登顶次数
-        int bestCount = PlayerPrefs.GetInt("best_count_flymode", 0);
+        int bestCount = PlayerPrefs.GetInt(GameConstants.best_count_flymode, 0);
         if (score > bestscore)
         {
-            PlayerPrefs.SetInt("best_score_flymode", score);
+            PlayerPrefs.SetInt(GameConstants.best_score_flymode, score);
             //将最高分传送到IOS或安卓的排行榜
             CrossPlatform.Instance.PostScore(score, "YOUR_FLY_LEADERBOARD_ID");
             bestCount++;
-            PlayerPrefs.SetInt("best_count_flymode", bestCount);
+            PlayerPrefs.SetInt(GameConstants.best_count_flymode, bestCount);
             // The rate dialog appears only from the second new best onward.
             if (bestCount > 1)
             {
@@ -198,7 +198,7 @@ public class GameLogicFly : GameLogic
             bestParticl.Play();
         }
         // Shown after the update, so a record made in this round shows as the best.
-        bestText.text = PlayerPrefs.GetInt("best_score_flymode").ToString();
+        bestText.text = PlayerPrefs.GetInt(GameConstants.best_score_flymode).ToString();
     }
 
     //再来一把
@@ -249,7 +249,7 @@ public class GameLogicFly : GameLogic
         AudioManager.Instance.PlayClickSound();
         CrossPlatform.Instance.ShareGame(LeanLocalization.GetTranslationText("ShareMessage"),
             "https://play.google.com/store/apps/details?id=com.example.bouncegame",
-            "share_thumbimg.jpg");
+            PlatformConstants.share_thumbimg);
     }
 
     public void rateGame()

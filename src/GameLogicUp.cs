@@ -173,15 +173,15 @@ public class GameLogicUp : GameLogic {
         //刷新最高分
         ADManager.showBannerAD(true);
         //获取当前最高分
-        int bestscore = PlayerPrefs.GetInt("best_score_upmode");
+        int bestscore = PlayerPrefs.GetInt(GameConstants.best_score_upmode);
         //获取登顶次数
-        int bestCount = PlayerPrefs.GetInt("best_count_upmode", 0);
+        int bestCount = PlayerPrefs.GetInt(GameConstants.best_count_upmode, 0);
         if (score > bestscore) {
-            PlayerPrefs.SetInt("best_score_upmode", score);
+            PlayerPrefs.SetInt(GameConstants.best_score_upmode, score);
             //将最高分传送到IOS或安卓的排行榜
             CrossPlatform.Instance.PostScore(score, "YOUR_UP_LEADERBOARD_ID");
             bestCount++;
-            PlayerPrefs.SetInt("best_count_upmode", bestCount);
+            PlayerPrefs.SetInt(GameConstants.best_count_upmode, bestCount);
             // The rate dialog is asked for only from the second new best.
             if (bestCount>1) {
                 RequestRateLogic.showRateDialog(canvasTransform);
@@ -190,7 +190,7 @@ public class GameLogicUp : GameLogic {
             bestParticl.Play();
         }
         // Shown after the update, so a record made in this round shows as the best.
-        bestText.text = PlayerPrefs.GetInt("best_score_upmode").ToString();
+        bestText.text = PlayerPrefs.GetInt(GameConstants.best_score_upmode).ToString();
     }
 
     //再来一把
@@ -240,7 +240,7 @@ public class GameLogicUp : GameLogic {
         AudioManager.Instance.PlayClickSound();
         CrossPlatform.Instance.ShareGame(LeanLocalization.GetTranslationText("ShareMessage"),
             "https://play.google.com/store/apps/details?id=com.example.bouncegame",
-            "share_thumbimg.jpg");
+            PlatformConstants.share_thumbimg);
     }
 
     public void rateGame()

@@ -102,7 +102,7 @@ public class HomeSceneUI : MonoBehaviour
     {
         AudioManager.Instance.PlayClickSound();
         // The share text comes from the localization table, so it follows the player's language.
-        CrossPlatform.Instance.ShareGame(LeanLocalization.GetTranslationText("ShareMessage"), "https://play.google.com/store/apps/details?id=com.example.colorballjump", "share_thumbimg.jpg");
+        CrossPlatform.Instance.ShareGame(LeanLocalization.GetTranslationText("ShareMessage"), "https://play.google.com/store/apps/details?id=com.example.colorballjump", PlatformConstants.share_thumbimg);
     }
 
     public void rateGame()
