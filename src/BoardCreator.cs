@@ -49,7 +49,7 @@ public class BoardCreator : MonoBehaviour
             GameObject branch = new GameObject("board" + legIndex);
             branch.transform.parent = transform;
             branch.transform.localPosition = Vector3.zero;
-            branch.gameObject.tag = "AddScore";
+            branch.gameObject.tag = GameTags.AddScore;
 
             // 每个分支有2-3个板块
             int slotsInBranch = Random.Range(2, 4);
@@ -140,7 +140,7 @@ public class BoardCreator : MonoBehaviour
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
             Transform boardParent = transform.GetChild(i);
-            boardParent.gameObject.tag = "ScoreAdded";
+            boardParent.gameObject.tag = GameTags.ScoreAdded;
             boardParent.SetParent(null);
             // The direction comes from the first board's first child, flattened to the horizontal
             // plane and scaled to 10 units. Each branch must hold at least one board that has a

@@ -36,7 +36,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
         changeColorParent.transform.parent = transform;
         changeColorParent.transform.localPosition = Vector3.zero;
         // The ChangeColor tag routes this branch's boards back to changeColorPool when recycled.
-        changeColorParent.gameObject.tag = "ChangeColor";
+        changeColorParent.gameObject.tag = GameTags.ChangeColor;
 
         // 每个change color分支有2-3个板块
         int numberInBranch = Random.Range(2, 4);
@@ -165,7 +165,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
         GameObject changeColorParent = new GameObject("boardChangeColor");
         changeColorParent.transform.parent = transform;
         changeColorParent.transform.localPosition = Vector3.zero;
-        changeColorParent.gameObject.tag = "ChangeColor";
+        changeColorParent.gameObject.tag = GameTags.ChangeColor;
 
         // 每个change color分支有2-3个板块
         int numberInBranch = Random.Range(2, 4);
@@ -261,7 +261,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
             Transform branch = transform.GetChild(i);
-            if (branch.gameObject.CompareTag("ChangeColor"))
+            if (branch.gameObject.CompareTag(GameTags.ChangeColor))
             {
                 for (int j = branch.childCount - 1; j >= 0; j--)
                 {
@@ -292,8 +292,8 @@ public class ChangeColorBoardCreator : MonoBehaviour
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
             Transform boardParent = transform.GetChild(i);
-            bool isChangeColor = boardParent.CompareTag("ChangeColor");
-            boardParent.gameObject.tag = "ScoreAdded";
+            bool isChangeColor = boardParent.CompareTag(GameTags.ChangeColor);
+            boardParent.gameObject.tag = GameTags.ScoreAdded;
             boardParent.SetParent(null);
             // The branch flies outward along the horizontal direction of its first board, 10 units
             // from the axis, keeping its height.
@@ -309,7 +309,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
                 // to their own pool.
                 if (isChangeColor)
                 {
-                    boardParent.gameObject.tag = "ChangeColor";
+                    boardParent.gameObject.tag = GameTags.ChangeColor;
                 }
                 RecycleSameColorBoards(boardParent.gameObject);
             });
@@ -322,7 +322,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
     /// </summary>
     public void RecycleSameColorBoards(GameObject board)
     {
-        if (board.CompareTag("ChangeColor"))
+        if (board.CompareTag(GameTags.ChangeColor))
         {
             for (int j = board.transform.childCount - 1; j >= 0; j--)
             {

@@ -64,7 +64,7 @@ public class GameLogicDash : GameLogic
     /// </summary>
     void Start()
     {
-        ballController = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+        ballController = GameObject.FindGameObjectWithTag(GameTags.Player).GetComponent<PlayerController>();
         ballRender = ballController.gameObject.GetComponent<MeshRenderer>();
         stuffManager = GetComponent<StuffManagerDash>();
 
@@ -155,7 +155,7 @@ public class GameLogicDash : GameLogic
     {
         // The collider sits two levels below the pooled board root. The tag is checked on its
         // direct parent, and the recycle messages go to the parent's parent.
-        if (other.transform.parent.gameObject.CompareTag("ChangeColor"))
+        if (other.transform.parent.gameObject.CompareTag(GameTags.ChangeColor))
         {
             //改变颜色，弹跳，回收到对象池
             AudioManager.Instance.PlaySound(changeColorSound);
@@ -175,7 +175,7 @@ public class GameLogicDash : GameLogic
         else if (ballRender.material.color.Equals(other.gameObject.GetComponent<MeshRenderer>().material.color))
         {
             //相同颜色，加分，弹跳
-            if (other.transform.parent.gameObject.CompareTag("AddScore"))
+            if (other.transform.parent.gameObject.CompareTag(GameTags.AddScore))
             {
                 AudioManager.Instance.PlaySound(scoreSound);
                 score++;

@@ -50,7 +50,7 @@ public class GameLogicDown : GameLogic
 
     void Start()
     {
-        ballController = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+        ballController = GameObject.FindGameObjectWithTag(GameTags.Player).GetComponent<PlayerController>();
         ballRender = ballController.gameObject.GetComponent<MeshRenderer>();
         stuffManager = GetComponent<StuffManagerDown>();
         TheGame.Instance.CurrentState = GameState.WaitForStart;
@@ -93,7 +93,7 @@ public class GameLogicDown : GameLogic
     /// </summary>
     public override void OnBallCollisonEnter(Collider other)
     {
-        if (other.gameObject.CompareTag("ChangeColor"))
+        if (other.gameObject.CompareTag(GameTags.ChangeColor))
         {
             //改变颜色，弹跳，回收到对象池
             AudioManager.Instance.PlaySound(changeColorSound);
@@ -105,14 +105,14 @@ public class GameLogicDown : GameLogic
         else if (ballRender.material.color.Equals(other.gameObject.GetComponent<MeshRenderer>().material.color))
         {
             //相同颜色，加分，弹跳
-            if (other.transform.parent.gameObject.CompareTag("AddScore"))
+            if (other.transform.parent.gameObject.CompareTag(GameTags.AddScore))
             {
                 AudioManager.Instance.PlaySound(scoreSound);
                 score++;
                 scoreText.text = score.ToString();
                 // Retagging the board parent means later contacts with the same board no longer
                 // pass the AddScore check, so each board scores only once.
-                other.transform.parent.gameObject.tag = "ScoreAdded";
+                other.transform.parent.gameObject.tag = GameTags.ScoreAdded;
             }
         }
         else

@@ -54,7 +54,7 @@ public class GameLogicFly : GameLogic
 
     // Use this for initialization
     void Start () {
-        ballController = GameObject.FindGameObjectWithTag("Player").GetComponent<FlyModeBallController>();
+        ballController = GameObject.FindGameObjectWithTag(GameTags.Player).GetComponent<FlyModeBallController>();
         ballRender = ballController.gameObject.GetComponent<MeshRenderer>();
         stuffManager = GetComponent<StuffManagerFly>();
         //显示开始界面
@@ -98,7 +98,7 @@ public class GameLogicFly : GameLogic
 
     public override void OnBallCollisonEnter(Collider other) {
         // In this mode the change colour tag sits on the collider's parent, unlike the up mode.
-        if (other.transform.parent.gameObject.CompareTag("ChangeColor")) {
+        if (other.transform.parent.gameObject.CompareTag(GameTags.ChangeColor)) {
             AudioManager.Instance.PlaySound(changeColorSound);
             setBallColor();
         } else {
@@ -106,12 +106,12 @@ public class GameLogicFly : GameLogic
             //1. 判断球和挡板的颜色
             if (ballRender.material.color.Equals(other.gameObject.GetComponent<MeshRenderer>().material.color)) {
                 //分数+1
-                if (other.transform.parent.gameObject.CompareTag("AddScore")) {
+                if (other.transform.parent.gameObject.CompareTag(GameTags.AddScore)) {
                     AudioManager.Instance.PlaySound(scoreSound);
                     score++;
                     scoreText.text = score.ToString();
                     //改变分数碰撞器的标记
-                    other.transform.parent.gameObject.tag = "ScoreAdded";
+                    other.transform.parent.gameObject.tag = GameTags.ScoreAdded;
                 }
             } else {
                 //游戏结束

@@ -50,7 +50,7 @@ public class GameLogicUp : GameLogic {
 
     // Use this for initialization
     void Start() {
-        ballController = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+        ballController = GameObject.FindGameObjectWithTag(GameTags.Player).GetComponent<PlayerController>();
         ballRender = ballController.gameObject.GetComponent<MeshRenderer>();
         stuffManager = GetComponent<StuffManagerUp>();
         //显示开始界面
@@ -90,7 +90,7 @@ public class GameLogicUp : GameLogic {
 
     public override void OnBallCollisonEnter(Collider other) {
         // In this mode the change colour tag is on the collider object itself.
-        if (other.gameObject.CompareTag("ChangeColor")) {
+        if (other.gameObject.CompareTag(GameTags.ChangeColor)) {
             AudioManager.Instance.PlaySound(changeColorSound);
             setBallColor();
             // The orb is recycled on touch so it cannot change the colour twice.
@@ -100,12 +100,12 @@ public class GameLogicUp : GameLogic {
             //1. 判断球和挡板的颜色
             if (ballRender.material.color.Equals(other.gameObject.GetComponent<MeshRenderer>().material.color)) {
                 //分数+1
-                if (other.transform.parent.gameObject.CompareTag("AddScore")) {
+                if (other.transform.parent.gameObject.CompareTag(GameTags.AddScore)) {
                     AudioManager.Instance.PlaySound(scoreSound);
                     score++;
                     scoreText.text = score.ToString();
                     //改变分数碰撞器的标记
-                    other.transform.parent.gameObject.tag = "ScoreAdded";
+                    other.transform.parent.gameObject.tag = GameTags.ScoreAdded;
                 }
             } else {
                 //游戏结束

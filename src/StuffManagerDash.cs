@@ -37,8 +37,8 @@ public class StuffManagerDash : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        playerTransform = GameObject.FindWithTag("Player").GetComponent<Transform>();
-        cameraTransform = GameObject.FindWithTag("MainCamera").GetComponent<Transform>();
+        playerTransform = GameObject.FindWithTag(GameTags.Player).GetComponent<Transform>();
+        cameraTransform = GameObject.FindWithTag(GameTags.MainCamera).GetComponent<Transform>();
         cameraOffset = cameraTransform.position;
         // The int overload excludes its upper bound, so this gives 1 to 5.
         changeColorRandom = Random.Range(1, 6);//随机生成0-6之间的数 有1-5（包含尾）
@@ -86,7 +86,7 @@ public class StuffManagerDash : MonoBehaviour
             obj = Instantiate(changeColorPrefab, pos, Quaternion.identity);
         }
         obj.transform.parent = boardContainer;
-        obj.tag = "ChangeColor";
+        obj.tag = GameTags.ChangeColor;
         obj.SendMessage("init", false);
         boardList.Add(obj.transform);
         return obj;
@@ -164,7 +164,7 @@ public class StuffManagerDash : MonoBehaviour
                 if (highOne.position.y - cameraTransform.position.y > boardDistance)
                 {
                     highOne.gameObject.SendMessage("RecycleBoards");
-                    if (highOne.CompareTag("ChangeColor"))
+                    if (highOne.CompareTag(GameTags.ChangeColor))
                     {
                         changeColorPool.Add(highOne.gameObject);
                     }
@@ -216,7 +216,7 @@ public class StuffManagerDash : MonoBehaviour
         {
             Transform go = boardList[i];
             go.gameObject.SendMessage("RecycleBoards");
-            if (go.CompareTag("ChangeColor"))
+            if (go.CompareTag(GameTags.ChangeColor))
             {
                 changeColorPool.Add(go.gameObject);
             }

@@ -30,8 +30,8 @@ public class StuffManagerDown : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        playerTransform = GameObject.FindWithTag("Player").GetComponent<Transform>();
-        cameraTransform = GameObject.FindWithTag("MainCamera").GetComponent<Transform>();
+        playerTransform = GameObject.FindWithTag(GameTags.Player).GetComponent<Transform>();
+        cameraTransform = GameObject.FindWithTag(GameTags.MainCamera).GetComponent<Transform>();
         cameraOffset = cameraTransform.position;
         initBoards();
     }

@@ -40,8 +40,8 @@ public class StuffManagerFly : MonoBehaviour
 
     // Use this for initialization
     void Start () {
-        playerTransform = GameObject.FindWithTag("Player").GetComponent<Transform>();
-        cameraTransform = GameObject.FindWithTag("MainCamera").GetComponent<Transform>();
+        playerTransform = GameObject.FindWithTag(GameTags.Player).GetComponent<Transform>();
+        cameraTransform = GameObject.FindWithTag(GameTags.MainCamera).GetComponent<Transform>();
 
         // Random.Range with ints excludes the upper bound, so 1 to 5 normal gates come before each
         // colour orb.
@@ -94,7 +94,7 @@ public class StuffManagerFly : MonoBehaviour
             board = Instantiate(changeColorPrefab, pos, Quaternion.identity);
         }
         // The tag marks it for the colour pool when recycled.
-        board.tag = "ChangeColor";
+        board.tag = GameTags.ChangeColor;
         board.SendMessage("initNoSpace", false);
         boardList.Add(board.transform);
         return board;
@@ -136,7 +136,7 @@ public class StuffManagerFly : MonoBehaviour
                 // A gate more than 16 units below the camera goes back to the pool for its type.
                 if (cameraTransform.position.y - boardTransform.position.y > boardDistance * 2) {
                     boardTransform.gameObject.SendMessage("RecycleBoards");
-                    if (boardTransform.CompareTag("ChangeColor")) {
+                    if (boardTransform.CompareTag(GameTags.ChangeColor)) {
                         changeColorPool.Add(boardTransform.gameObject);
                     }
                     else {
@@ -172,7 +172,7 @@ public class StuffManagerFly : MonoBehaviour
         for (int i = boardList.Count-1; i >=0; i--) {
             Transform boardTransform = boardList[i];
             boardTransform.gameObject.SendMessage("RecycleBoards");
-            if (boardTransform.CompareTag("ChangeColor")) {
+            if (boardTransform.CompareTag(GameTags.ChangeColor)) {
                 changeColorPool.Add(boardTransform.gameObject);
             }
             else {
