@@ -49,7 +49,7 @@ public class BoardCreator : MonoBehaviour
             GameObject branch = new GameObject("board" + legIndex);
             branch.transform.parent = transform;
             branch.transform.localPosition = Vector3.zero;
-            branch.gameObject.tag = GameTags.AddScore;
+            branch.tag = GameTags.AddScore;
 
             // 每个分支有2-3个板块
             int slotsInBranch = Random.Range(2, 4);

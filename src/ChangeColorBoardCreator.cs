@@ -36,7 +36,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
         changeColorParent.transform.parent = transform;
         changeColorParent.transform.localPosition = Vector3.zero;
         // The ChangeColor tag routes this branch's boards back to changeColorPool when recycled.
-        changeColorParent.gameObject.tag = GameTags.ChangeColor;
+        changeColorParent.tag = GameTags.ChangeColor;
 
         // 每个change color分支有2-3个板块
         int numberInBranch = Random.Range(2, 4);
@@ -165,7 +165,7 @@ public class ChangeColorBoardCreator : MonoBehaviour
         GameObject changeColorParent = new GameObject("boardChangeColor");
         changeColorParent.transform.parent = transform;
         changeColorParent.transform.localPosition = Vector3.zero;
-        changeColorParent.gameObject.tag = GameTags.ChangeColor;
+        changeColorParent.tag = GameTags.ChangeColor;
 
         // 每个change color分支有2-3个板块
         int numberInBranch = Random.Range(2, 4);

@@ -163,11 +163,11 @@ public class GameLogicDash : GameLogic
 
             // The root is cached before RecycleSameColorBoards runs, so BombBoards still reaches
             // the same object after the first message has changed the hierarchy.
-            Transform stuff = other.transform.parent.parent.transform;
+            Transform stuff = other.transform.parent.parent;
             other.transform.parent.parent.gameObject.SendMessage("RecycleSameColorBoards", other.transform.parent.gameObject);
             stuff.SendMessage("BombBoards");
             //particle
-            particle.transform.position = ballRender.transform.position + new Vector3(0, 0, 0);
+            particle.transform.position = ballRender.transform.position;
             particle.GetComponent<Renderer>().material = ballRender.material;
             particle.Play();
             ballController.Jump();
@@ -181,11 +181,11 @@ public class GameLogicDash : GameLogic
                 score++;
                 scoreText.text = score.ToString();
 
-                Transform stuff = other.transform.parent.parent.transform;
+                Transform stuff = other.transform.parent.parent;
                 other.transform.parent.parent.gameObject.SendMessage("RecycleSameColorBoards", other.transform.parent.gameObject);
                 stuff.SendMessage("BombBoards");
                 //particle
-                particle.transform.position = ballRender.transform.position + new Vector3(0, 0, 0);
+                particle.transform.position = ballRender.transform.position;
                 particle.GetComponent<Renderer>().material = ballRender.material;
                 particle.Play();
                 ballController.Jump();

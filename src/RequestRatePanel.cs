@@ -7,7 +7,7 @@ public class RequestRatePanel : MonoBehaviour {
     public void dontLike()
     {
         AudioManager.Instance.PlayClickSound();
-        Destroy(gameObject.gameObject);
+        Destroy(gameObject);
         Resources.UnloadUnusedAssets();
     }
 
@@ -21,7 +21,7 @@ public class RequestRatePanel : MonoBehaviour {
     public void noThanks()
     {
         AudioManager.Instance.PlayClickSound();
-        Destroy(gameObject.gameObject);
+        Destroy(gameObject);
         Resources.UnloadUnusedAssets();
     }
 
@@ -30,7 +30,7 @@ public class RequestRatePanel : MonoBehaviour {
         AudioManager.Instance.PlayClickSound();
         GamePlayerPrefs.SetInt(RequestRateLogic.KEY_HAS_RATED, 1);//评价
         CrossPlatform.Instance.RateGame(PlatformConstants.app_id);
-        Destroy(gameObject.gameObject);
+        Destroy(gameObject);
         Resources.UnloadUnusedAssets();
     }
 }

@@ -110,7 +110,6 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; } = true;
         public string tag { get; set; } = "Untagged";
         public Transform transform { get; }
-        public GameObject gameObject { get { return this; } }
 
         public GameObject(string name)
         {
