@@ -29,24 +29,24 @@ public class BoardCreator : MonoBehaviour
         }
 
         // 分支数等于材质数量，最多5个
-        int leg = Mathf.Min(allMaterials.Length, 5);
+        int branchCount = Mathf.Min(allMaterials.Length, 5);
 
         // 为每个分支选择一个不重复的颜色
         List<Material> pool = new List<Material>(allMaterials);
-        List<Material> chooseM = new List<Material>(5);
+        List<Material> chosenMaterials = new List<Material>(5);
         // Colours are drawn without replacement, so no two of the first five branches share a
         // colour.
-        for (int legIndex = 0; legIndex < leg; legIndex++)
+        for (int branchIndex = 0; branchIndex < branchCount; branchIndex++)
         {
             int rand = Random.Range(0, pool.Count);
-            chooseM.Add(pool[rand]);
+            chosenMaterials.Add(pool[rand]);
             pool.RemoveAt(rand);
         }
 
         // 生成每个分支的板块
-        for (int legIndex = 0; legIndex < leg; legIndex++)
+        for (int branchIndex = 0; branchIndex < branchCount; branchIndex++)
         {
-            GameObject branch = new GameObject("board" + legIndex);
+            GameObject branch = new GameObject("board" + branchIndex);
             branch.transform.parent = transform;
             branch.transform.localPosition = Vector3.zero;
             branch.tag = GameTags.AddScore;
@@ -74,7 +74,7 @@ public class BoardCreator : MonoBehaviour
                 board.transform.eulerAngles = new Vector3(0, leftPos[slotIndex], 0);
 
                 // 设置板块颜色
-                board.GetComponent<MeshRenderer>().material = chooseM[legIndex];
+                board.GetComponent<MeshRenderer>().material = chosenMaterials[branchIndex];
             }
             // Dropping the used slots makes leftPos[0] the first free angle for the next branch.
             leftPos.RemoveRange(0, slotsInBranch);

@@ -64,9 +64,9 @@ public class ChangeColorBoardCreator : MonoBehaviour
         leftPos.RemoveRange(0, numberInBranch);
 
         // 生成黑色版块
-        for (int legIndex = 0; legIndex < 4; legIndex++)
+        for (int branchIndex = 0; branchIndex < 4; branchIndex++)
         {
-            GameObject branch = new GameObject("board" + legIndex);
+            GameObject branch = new GameObject("board" + branchIndex);
             branch.transform.parent = transform;
             branch.transform.localPosition = Vector3.zero;
 
@@ -191,9 +191,9 @@ public class ChangeColorBoardCreator : MonoBehaviour
         leftPos.RemoveRange(0, numberInBranch);
 
         // 生成黑色版块
-        for (int legIndex = 0; legIndex < 4; legIndex++)
+        for (int branchIndex = 0; branchIndex < 4; branchIndex++)
         {
-            GameObject branch = new GameObject("board" + legIndex);
+            GameObject branch = new GameObject("board" + branchIndex);
             branch.transform.parent = transform;
             branch.transform.localPosition = Vector3.zero;
 
